@@ -118,6 +118,12 @@ namespace MelmeVo
         {
             DirectoryInfo directoryInfo = Directory.CreateDirectory(BRAMENEX.Common.Helper.CaminhoPadraoCR);
 
+            // A conta NetworkService e as permissões NTFS só existem no Windows.
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+            {
+                return;
+            }
+
             FileSystemAccessRule accessRule = new FileSystemAccessRule(new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.NetworkServiceSid, null), FileSystemRights.FullControl, AccessControlType.Allow);
 
             var security = directoryInfo.GetAccessControl();
