@@ -58,6 +58,8 @@ namespace Tests
         public void VerificarInstalado_RespondeNaoInstaladoAteOServicoSerRegistrado()
         {
             Assert.Equal(Ambiente.Codigo(CodigosRetorno.ServicoNaoInstalado), _ambiente.Executa(Comandos.VerificarInstalado));
+            // Sem GerarMensagensVerbosas no MelmeVo.exe.config, as linhas de InfoVerbose não vão para o log.
+            Assert.DoesNotContain("Verificando se o serviço DALDADEXExplorer está instalado", File.ReadAllText(Ambiente.ArquivoLog));
 
             // Sem o CyneRio, /instalar usa o DALDADEXExplorer.exe que já está na pasta temporária.
             File.Copy(Path.Combine(Ambiente.Binarios, "DALDADEXExplorer.exe"), Path.Combine(_ambiente.Pasta, "DALDADEXExplorer.exe"));
