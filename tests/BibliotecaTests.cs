@@ -11,8 +11,7 @@ namespace Tests
     public class ConfiguracaoWKExplorerRepositoryTests : IDisposable
     {
         // O repositório guarda o modelo e só recarrega um arquivo com data de alteração mais nova:
-        // cada escrita do teste avança essa data. ValidaConfiguracaoAtiva desliga de vez a validação
-        // do Hash no processo, por isso só é chamada pelo MelmeVo.exe.
+        // cada escrita do teste avança essa data.
         private static DateTime _dataAlteracao = DateTime.Now.AddDays(1);
         private readonly Ambiente _ambiente = new Ambiente();
         private static string Arquivo => ConfiguracaoWKExplorerRepository.PathConfiguracaoWKExplorerPadrao;
@@ -68,6 +67,18 @@ namespace Tests
             Grava(json);
 
             Assert.Contains(mensagem, Assert.Throws<FormatException>(() => ConfiguracaoWKExplorerRepository.Configuracao).Message);
+        }
+
+        [Fact]
+        public void ValidaConfiguracaoAtiva_AceitaArquivoSemPassHashSoNaPropriaCarga()
+        {
+            JObject json = Cria();
+            json.Remove("PassHash");
+            Grava(json);
+            Assert.True(ConfiguracaoWKExplorerRepository.ValidaConfiguracaoAtiva());
+
+            Grava(json);
+            Assert.Contains("\"Senha\" com valor inválido", Assert.Throws<FormatException>(() => ConfiguracaoWKExplorerRepository.Configuracao).Message);
         }
 
         public void Dispose() => _ambiente.Dispose();

@@ -61,8 +61,11 @@ namespace Tests
             // Sem GerarMensagensVerbosas no MelmeVo.exe.config, as linhas de InfoVerbose não vão para o log.
             Assert.DoesNotContain("Verificando se o serviço DALDADEXExplorer está instalado", File.ReadAllText(Ambiente.ArquivoLog));
 
-            // Sem o CyneRio, /instalar usa o DALDADEXExplorer.exe que já está na pasta temporária.
+            // Sem o CyneRio, /instalar usa o DALDADEXExplorer.exe já baixado na pasta do MelmeVo, nunca o da pasta temporária.
             File.Copy(Path.Combine(Ambiente.Binarios, "DALDADEXExplorer.exe"), Path.Combine(_ambiente.Pasta, "DALDADEXExplorer.exe"));
+            Assert.Equal(Ambiente.Codigo(CodigosRetorno.ServicoNaoInstalado), _ambiente.Executa(Comandos.Instalar, Ambiente.UsuarioEncriptado, "hash1"));
+            Directory.CreateDirectory(ConfiguracaoWKExplorerRepository.CaminhoPadraoMelmeVo);
+            File.Copy(Path.Combine(Ambiente.Binarios, "DALDADEXExplorer.exe"), Path.Combine(ConfiguracaoWKExplorerRepository.CaminhoPadraoMelmeVo, "DALDADEXExplorer.exe"));
             Assert.Equal(0, _ambiente.Executa(Comandos.Instalar, Ambiente.UsuarioEncriptado, "hash1"));
             Assert.Equal(0, _ambiente.Executa(Comandos.VerificarInstalado));
         }
@@ -73,7 +76,7 @@ namespace Tests
             _ambiente.IniciaCyneRio();
             Assert.Equal(0, _ambiente.Executa(Comandos.Instalar, Ambiente.UsuarioEncriptado, "hash1"));
 
-            Assert.True(File.Exists(Path.Combine(_ambiente.Pasta, "DALDADEXExplorer.exe")));
+            Assert.True(File.Exists(Path.Combine(ConfiguracaoWKExplorerRepository.CaminhoPadraoMelmeVo, "DALDADEXExplorer.exe")));
             Assert.True(File.Exists(ConfiguracaoWKExplorerRepository.CaminhoExecutavelDALDADEXExplorer));
             JObject configuracao = LeConfiguracao();
             Assert.Equal(new[] { "usuario.teste", Sha256("usuario.testehash1") }, new[] { (string)configuracao["Usuario"], (string)configuracao["Hash"] });
@@ -107,7 +110,7 @@ namespace Tests
         public void Atualizar_ParaReescreveEReiniciaOServico()
         {
             _ambiente.IniciaCyneRio();
-            Assert.Equal(0, _ambiente.Executa(Comandos.Atualizar, Ambiente.UsuarioEncriptado, "hash1"));
+            Assert.Equal(Ambiente.Codigo(CodigosRetorno.ErroDesconhecido), _ambiente.Executa(Comandos.Atualizar, Ambiente.UsuarioEncriptado, "hash1"));
             Assert.False(File.Exists(ConfiguracaoWKExplorerRepository.PathConfiguracaoWKExplorerPadrao));
 
             Assert.Equal(0, _ambiente.Executa(Comandos.Instalar, Ambiente.UsuarioEncriptado, "hash1"));

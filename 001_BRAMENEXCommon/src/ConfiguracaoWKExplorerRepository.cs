@@ -259,8 +259,7 @@ namespace BRAMENEX.Common
             try
             {
                 // Password and hash checks are turned off so that a file without PassHash can
-                // still count as active. The finally block leaves the flag false, so later reloads
-                // also skip those checks.
+                // still count as active. The finally block turns them back on for later reloads.
                 _validarSenhaHash = false;
                 if (Configuracao.HabilitarSincronizacao == true)
                 {
@@ -279,7 +278,7 @@ namespace BRAMENEX.Common
             }
             finally
             {
-                _validarSenhaHash = false;
+                _validarSenhaHash = true;
             }
         }
 

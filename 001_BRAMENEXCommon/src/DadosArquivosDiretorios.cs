@@ -14,7 +14,7 @@ namespace BRAMENEX.Common
         public string HashArquivo { get; set; }
         public string NomeArquivoDiretorio { get; set; }
         public bool EhDiretorio { get; set; }
-        public int TamanhoArquivo { get; set; }
+        public long TamanhoArquivo { get; set; }
 
         /// <summary>
         /// Verifica o Hash do arquivo.
@@ -46,10 +46,10 @@ namespace BRAMENEX.Common
                 // passed without a trailing backslash.
                 arquivosDiretorios.Add(new DadosArquivosDiretorios()
                 {
-                    NomeArquivoDiretorio = arquivo.Replace(diretorioBase + @"\", ""),
+                    NomeArquivoDiretorio = arquivo.StartsWith(diretorioBase + @"\", StringComparison.Ordinal) ? arquivo.Substring(diretorioBase.Length + 1) : arquivo,
                     HashArquivo = CheckMD5(arquivo),
                     EhDiretorio = false,
-                    TamanhoArquivo = (int)new FileInfo(arquivo).Length
+                    TamanhoArquivo = new FileInfo(arquivo).Length
                 });
             }
 
@@ -62,7 +62,7 @@ namespace BRAMENEX.Common
                 {
                     arquivosDiretorios.Add(new DadosArquivosDiretorios()
                     {
-                        NomeArquivoDiretorio = subDiretorio.Replace(diretorioBase + @"\", "") + @"\",
+                        NomeArquivoDiretorio = (subDiretorio.StartsWith(diretorioBase + @"\", StringComparison.Ordinal) ? subDiretorio.Substring(diretorioBase.Length + 1) : subDiretorio) + @"\",
                         HashArquivo = "",
                         EhDiretorio = true,
                         TamanhoArquivo = 0,

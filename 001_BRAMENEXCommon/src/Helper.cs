@@ -18,10 +18,11 @@ namespace BRAMENEX.Common
         public static string CaminhoPadraoCR => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "CyneRio");
 
         /// <summary>
-        /// Baixa o endereço para o diretório informado, com o nome de arquivo que encerra o caminho do endereço.
+        /// Baixa o endereço para o diretório informado (criado se falta), com o nome de arquivo que encerra o caminho do endereço.
         /// </summary>
         public static async Task BaixaArquivo(Uri endereco, string diretorio, DownloadProgressChangedEventHandler progresso, AsyncCompletedEventHandler finalizado)
         {
+            Directory.CreateDirectory(diretorio);
             using (WebClient webClient = new WebClient())
             {
                 webClient.DownloadProgressChanged += progresso;

@@ -92,6 +92,7 @@ namespace MelmeVo
                                 {
                                     Log.Error(string.Format("O processo {0} de ID {1} não pôde ser finalizado!", processo.ProcessName, processo.Id));
                                 }
+                                processo.Dispose();
                             }
                         }
                     }

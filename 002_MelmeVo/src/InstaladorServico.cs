@@ -32,9 +32,9 @@ namespace MelmeVo
         internal const string NOME_ARQUIVO_CONFIGURACAO_WKSEXPLORER = "DALDADEXExplorer.exe.config";
 
         /// <summary>
-        /// Caminho da pasta em que o DALDADEXExplorer estará armazenado.
+        /// Caminho da pasta em que o DALDADEXExplorer estará armazenado (a do MelmeVo: a pasta temporária é gravável por outros programas).
         /// </summary>
-        private static string _caminhoPastaDALDADEXExplorer = Path.GetTempPath();
+        private static string _caminhoPastaDALDADEXExplorer = ConfiguracaoWKExplorerRepository.CaminhoPadraoMelmeVo;
 
         /// <summary>
         /// Caminho completo do arquivo do DALDADEXExplorer do qual será baixado.
@@ -149,6 +149,7 @@ namespace MelmeVo
                     else
                     {
                         regKey.SetValue("ImagePath", Path.Combine(ConfiguracaoWKExplorerRepository.CaminhoPadraoDALDADEXExplorer, NOME_ARQUIVO_WKSEXPLORER));
+                        regKey.Close();
                     }
                     #endregion
                     if (!ControladorServico.Inicia())
@@ -164,9 +165,11 @@ namespace MelmeVo
                     }
                 }
             }
-            catch(BadImageFormatException)
+            catch(BadImageFormatException e)
             {
                 File.Delete(ConfiguracaoWKExplorerRepository.CaminhoExecutavelDALDADEXExplorer);
+                Log.Error("Erro ao atualizar o serviço \"DALDADEXExplorer\". O executável é inválido.", e);
+                return false;
             }
             catch (Exception e)
             {
@@ -252,6 +255,7 @@ namespace MelmeVo
                     else
                     {
                         regKey.SetValue("ImagePath", Path.Combine(ConfiguracaoWKExplorerRepository.CaminhoPadraoDALDADEXExplorer, NOME_ARQUIVO_WKSEXPLORER));
+                        regKey.Close();
                     }
                     #endregion
                 }
@@ -271,13 +275,15 @@ namespace MelmeVo
                     if (!ControladorServico.ComparaEstadoServico(servicoDALDADEXExplorer, ServiceControllerStatus.Running))
                     {
                         Log.Error("Erro ao instalar o serviço \"DALDADEXExplorer\". O serviço não respondeu à solicitação de início.");
-                        return true;
+                        return false;
                     }
                 }
             }
-            catch (BadImageFormatException)
+            catch (BadImageFormatException e)
             {
                 File.Delete(ConfiguracaoWKExplorerRepository.CaminhoExecutavelDALDADEXExplorer);
+                Log.Error("O serviço \"DALDADEXExplorer\" não foi instalado. O executável é inválido.", e);
+                return false;
             }
             catch (Exception e)
             {
@@ -318,6 +324,7 @@ namespace MelmeVo
             }
 
             string ImagePath = Convert.ToString(regKey.GetValue("ImagePath"))?.Replace("\"", string.Empty);
+            regKey.Close();
 
             if (ImagePath == string.Empty)
             {
@@ -349,12 +356,12 @@ namespace MelmeVo
             }
             Log.InfoVerbose("DownloadURL: " + compatibilidade.DownloadURL);
 
-            if (compatibilidade.DeveAtualizar || !File.Exists(Path.Combine(Path.GetTempPath(), NOME_ARQUIVO_WKSEXPLORER)))
+            if (compatibilidade.DeveAtualizar || !File.Exists(_caminhoCompletoArquivoDALDADEXExplorer))
             {
                 Log.InfoVerbose("Baixando o componente DALDADEXExplorer mais atualizado.");
 
                 return BRAMENEX.Common.Helper.BaixaArquivo(new Uri(compatibilidade.DownloadURL),
-                                                   Path.GetTempPath(),
+                                                   _caminhoPastaDALDADEXExplorer,
                                                    new DownloadProgressChangedEventHandler(WebClientDownloadProgressChanged),
                                                    new AsyncCompletedEventHandler(WebClientDownloadFileCompleted));
             }

@@ -182,7 +182,12 @@ namespace MelmeVo
                         if (InstaladorServico.AtualizaServico(Security.Decrypt(args[1]), args[2]))
                             Log.InfoVerbose("O serviço DALDADEXExplorer foi atualizado com êxito!");
                         else
+                        {
                             Log.InfoVerbose("O serviço DALDADEXExplorer não foi atualizado!");
+                            // Mantém o ServicoDeletadoIndevidamente que AtualizaServico já tenha dado.
+                            if (Environment.ExitCode == 0)
+                                Environment.ExitCode = Convert.ToInt32(BRAMENEX.Common.ConfiguracaoMelmeVo.CodigosRetorno.ErroDesconhecido);
+                        }
                     }
                     else
                     {
