@@ -101,7 +101,7 @@ namespace MelmeVo
                     if (servicoDALDADEXExplorer.StartType == ServiceStartMode.Disabled)
                     {
                         Log.InfoVerbose("O serviço DALDADEXExplorer foi indevidamente excluído. Instalando-o novamente...");
-                        Environment.ExitCode = 1 << 16;
+                        Environment.ExitCode = Convert.ToInt32(CodigosRetorno.ServicoDeletadoIndevidamente);
                         //Verifica se o serviço está rodando. Se ele estiver, disparar uma parada e em seguida, reiniciá-lo
                         if (!ControladorServico.Para())
                         {

@@ -146,13 +146,13 @@ namespace MelmeVo
 
             switch (input)
             {
-                case "/instalar":
-                    if (args.Length is 3)
+                case BRAMENEX.Common.ConfiguracaoMelmeVo.Comandos.Instalar:
+                    if (args.Length == 3)
                     {
                         Log.InfoVerbose("Verificando se o serviço DALDADEXExplorer já está instalado antes de instalá-lo.");
                         if (ConfiguracaoWKExplorerRepository.DALDADEXExplorerInstalado)
                         {
-                            Environment.ExitCode = 0;
+                            Environment.ExitCode = Convert.ToInt32(BRAMENEX.Common.ConfiguracaoMelmeVo.CodigosRetorno.OK);
                             return Environment.ExitCode;
                         }
 
@@ -164,7 +164,7 @@ namespace MelmeVo
                         else
                         {
                             Log.InfoVerbose("O serviço DALDADEXExplorer não foi instalado!");
-                            Environment.ExitCode = 65538;
+                            Environment.ExitCode = Convert.ToInt32(BRAMENEX.Common.ConfiguracaoMelmeVo.CodigosRetorno.ServicoNaoInstalado);
                         }
                     }
                     else
@@ -173,8 +173,8 @@ namespace MelmeVo
                     }
                     break;
 
-                case "/atualizar":
-                    if (args.Length is 3)
+                case BRAMENEX.Common.ConfiguracaoMelmeVo.Comandos.Atualizar:
+                    if (args.Length == 3)
                     {
                         await InstaladorServico.BaixaComponenteAtualizado();
                         Log.InfoVerbose("Atualizando o serviço DALDADEXExplorer.");
@@ -195,7 +195,7 @@ namespace MelmeVo
                     }
                     break;
 
-                case "/verificar_instalado":
+                case BRAMENEX.Common.ConfiguracaoMelmeVo.Comandos.VerificarInstalado:
                     Log.InfoVerbose("Verificando se o serviço DALDADEXExplorer está instalado.");
                     if (!ConfiguracaoWKExplorerRepository.DALDADEXExplorerInstalado)
                         Environment.ExitCode = Convert.ToInt32(BRAMENEX.Common.ConfiguracaoMelmeVo.CodigosRetorno.ServicoNaoInstalado);
@@ -204,7 +204,7 @@ namespace MelmeVo
 
                     break;
 
-                case "/verificar_atualizacao":
+                case BRAMENEX.Common.ConfiguracaoMelmeVo.Comandos.VerificarAtualizacao:
                     Log.InfoVerbose("Verificando se o serviço DALDADEXExplorer está atualizado.");
                     if (!ConfiguracaoWKExplorerRepository.DALDADEXExplorerInstalado)
                         Environment.ExitCode = Convert.ToInt32(BRAMENEX.Common.ConfiguracaoMelmeVo.CodigosRetorno.ServicoNaoInstalado);
@@ -220,8 +220,8 @@ namespace MelmeVo
                     }
                     break;
 
-                case "/atualizar_configuracoes":
-                    if (args.Length is 3)
+                case BRAMENEX.Common.ConfiguracaoMelmeVo.Comandos.AtualizarConfiguracoes:
+                    if (args.Length == 3)
                     {
                         Log.InfoVerbose("Atualizando as configurações do serviço DALDADEXExplorer!");
                         if (InstaladorServico.AtualizaConfiguracoes(Security.Decrypt(args[1]), args[2]))
