@@ -14,30 +14,30 @@ namespace BRAMENEX.Common
     {
         public static Assembly LoadAssembliesFromResources(object sender, ResolveEventArgs e)
         {
-            Assembly _executingAssembly = Assembly.GetExecutingAssembly();
-            AssemblyName _assemblyToLoad = new AssemblyName(e.Name);
-            string _dllName = _assemblyToLoad.Name + ".dll";
+            Assembly executingAssembly = Assembly.GetExecutingAssembly();
+            AssemblyName assemblyToLoad = new AssemblyName(e.Name);
+            string dllName = assemblyToLoad.Name + ".dll";
             // A resource name such as "X.Lib.dll" matches a request for "Lib", and so would
             // "X.OtherLib.dll". The first match wins.
-            var _resources = _executingAssembly.GetManifestResourceNames().Where(s => s.EndsWith(_dllName));
-            if (!_resources.Any())
+            var resources = executingAssembly.GetManifestResourceNames().Where(s => s.EndsWith(dllName));
+            if (!resources.Any())
             {
                 return null;
             }
 
-            string _resourceName = _resources.First();
-            using (Stream _stream = _executingAssembly.GetManifestResourceStream(_resourceName))
+            string resourceName = resources.First();
+            using (Stream stream = executingAssembly.GetManifestResourceStream(resourceName))
             {
-                if (_stream == null)
+                if (stream == null)
                 {
                     return null;
                 }
 
                 // The raw bytes are loaded straight from memory, so the returned assembly has no
                 // file location on disk.
-                byte[] _assembly_ = new byte[_stream.Length];
-                _stream.Read(_assembly_, 0, _assembly_.Length);
-                return Assembly.Load(_assembly_);
+                byte[] assemblyBytes = new byte[stream.Length];
+                stream.Read(assemblyBytes, 0, assemblyBytes.Length);
+                return Assembly.Load(assemblyBytes);
             }
         }
     }

@@ -73,12 +73,12 @@ namespace MelmeVo
                     }
                     finally
                     {
-                        var daldadexExplorerProcess = System.Diagnostics.Process.GetProcessesByName("DALDADEXExplorer");
-                        Log.InfoVerbose(string.Format("Há processos de nome {0}? {1}", "DALDADEXExplorer", daldadexExplorerProcess.Any()));
+                        var processosDALDADEXExplorer = System.Diagnostics.Process.GetProcessesByName("DALDADEXExplorer");
+                        Log.InfoVerbose(string.Format("Há processos de nome {0}? {1}", "DALDADEXExplorer", processosDALDADEXExplorer.Any()));
 
-                        if (daldadexExplorerProcess.Any())
+                        if (processosDALDADEXExplorer.Any())
                         {
-                            foreach (var processo in daldadexExplorerProcess)
+                            foreach (var processo in processosDALDADEXExplorer)
                             {
                                 Log.InfoVerbose(string.Format("Matando o processo do executável {0} de ID {1}.", processo.ProcessName, processo.Id));
                                 processo.Kill();

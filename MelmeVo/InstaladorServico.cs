@@ -296,10 +296,10 @@ namespace MelmeVo
 
         private static void WebClientDownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
         {
-            var teste = double.Parse(e.BytesReceived.ToString());
-            var teste3 = double.Parse(e.TotalBytesToReceive.ToString());
+            double bytesRecebidos = e.BytesReceived;
+            double bytesTotais = e.TotalBytesToReceive;
 
-            Log.InfoVerbose($"Progress: {int.Parse(Math.Truncate((teste / teste3) * 100).ToString())}");
+            Log.InfoVerbose($"Progress: {int.Parse(Math.Truncate((bytesRecebidos / bytesTotais) * 100).ToString())}");
         }
 
         private static void WebClientDownloadFileCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
@@ -323,16 +323,16 @@ namespace MelmeVo
                 return false;
             }
 
-            string ImagePath = Convert.ToString(regKey.GetValue("ImagePath"))?.Replace("\"", string.Empty);
+            string imagePath = Convert.ToString(regKey.GetValue("ImagePath"))?.Replace("\"", string.Empty);
             regKey.Close();
 
-            if (ImagePath == string.Empty)
+            if (imagePath == string.Empty)
             {
                 Log.Error("O ImagePath do serviço DALDADEXExplorer está vazio!");
                 return false;
             }
             //Se o caminho for o mesmo do DALDADEXExplorer antigo, ele deve ser substituido pelo novo
-            if (ImagePath == CAMINHO_WKSEXPLORER_ANTIGO)
+            if (imagePath == CAMINHO_WKSEXPLORER_ANTIGO)
 			{
                 Log.InfoVerbose("O serviço DALDADEXExplorer está configurado para carregar a partir de um caminho antigo!");
                 return true;
